@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace SlayTheEmpire
+{
+    public class CardsGraveyard : MonoBehaviour
+    {
+    }
+}
