@@ -129,7 +129,7 @@ namespace SlayTheEmpire
         {
             yield return new WaitForSeconds(Duration);
             PlayFx();
-            if (CardConfig is DoubleCard && player.LastCardUsed.CardConfig is AttackCard)
+            if (CardConfig is DoubleCard && player.LastCardUsed?.CardConfig is AttackCard)
                 player.LastCardUsed.PlayFx();
             
             CardConfig.Use(player, enemies);
