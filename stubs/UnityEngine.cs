@@ -433,7 +433,7 @@ namespace UnityEngine
             }
         }
 
-        public static bool Click(UI.Button button) => Guard(button.onClick.Invoke);
+        public static void Click(UI.Button button) => Guard(button.onClick.Invoke);
 
         internal static bool Guard(Action action)
         {
