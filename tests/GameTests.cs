@@ -45,13 +45,14 @@ namespace SlayTheEmpire.Tests
             GameScene.Settle();
         }
 
-        private CardBehaviour Play(string title)
+        private CardBehaviour Pick(string title)
         {
             var card = Hand()[0];
             card.Init(Card.GameDeck.First(c => c.Title == title));
-            Click(card);
             return card;
         }
+
+        private void Play(string title) => Click(Pick(title));
 
         [Fact]
         public void StartShowsStageOneEnemiesLifeAndHand()
@@ -85,9 +86,7 @@ namespace SlayTheEmpire.Tests
             Play("Heal");
             Assert.Equal(100 + 15 - damage, player.Life);
             player.Life = 145;
-            var card = Hand()[0];
-            card.Init(Card.GameDeck.First(c => c.Title == "Heal"));
-            EngineLoop.Click(card.GetComponent<Button>());
+            EngineLoop.Click(Pick("Heal").GetComponent<Button>());
             for (var i = 0; i < 100 && player.Life == 145; i++)
             {
                 EngineLoop.Frame();
@@ -124,8 +123,7 @@ namespace SlayTheEmpire.Tests
         {
             var damage = Enemies().Sum(e => e.CurrentDamage);
             var other = Hand()[1];
-            var heal = Hand()[0];
-            heal.Init(Card.GameDeck.First(c => c.Title == "Heal"));
+            var heal = Pick("Heal");
             EngineLoop.Click(heal.GetComponent<Button>());
             Click(other);
             Assert.Equal(100 + 15 - damage, player.Life);
