@@ -141,16 +141,18 @@ namespace DG.Tweening
 
         private static Tween Scale(Transform t, float duration, Func<Vector3, float, Vector3> value) => To(t, () => t.localScale, v => t.localScale = v, duration, value);
 
-        public static Tween DOMove(this Transform t, Vector3 end, float duration) => Position(t, duration, (s, k) => s + (end - s) * k);
+        private static Func<Vector3, float, Vector3> Toward(Vector3 end) => (s, k) => s + (end - s) * k;
+
+        public static Tween DOMove(this Transform t, Vector3 end, float duration) => Position(t, duration, Toward(end));
 
         public static Tween DOMoveY(this Transform t, float end, float duration) => Position(t, duration, (s, k) => new Vector3(s.x, s.y + (end - s.y) * k, s.z));
 
         public static Tween DOLocalMove(this Transform t, Vector3 end, float duration)
         {
-            return To(t, () => t.localPosition, v => t.localPosition = v, duration, (s, k) => s + (end - s) * k);
+            return To(t, () => t.localPosition, v => t.localPosition = v, duration, Toward(end));
         }
 
-        public static Tween DOScale(this Transform t, Vector3 end, float duration) => Scale(t, duration, (s, k) => s + (end - s) * k);
+        public static Tween DOScale(this Transform t, Vector3 end, float duration) => Scale(t, duration, Toward(end));
 
         public static Tween DOPunchScale(this Transform t, Vector3 punch, float duration, int vibrato)
         {

@@ -27,7 +27,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return GameObject.scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+            return GameObject.ActiveComponents().OfType<T>().FirstOrDefault();
         }
 
         public static void Destroy(Object obj)
@@ -119,6 +119,8 @@ namespace UnityEngine
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value) => activeSelf = value;
+
+        internal static IEnumerable<Component> ActiveComponents() => scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components);
 
         public T AddComponent<T>() where T : Component, new() => (T)Add(new T());
 
@@ -377,7 +379,7 @@ namespace UnityEngine
 
         public static bool Busy => routines.Count > 0 || DG.Tweening.DOTween.playing.Count > 0 || Behaviours().Any(b => !b.started);
 
-        private static List<MonoBehaviour> Behaviours() => GameObject.scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
+        private static List<MonoBehaviour> Behaviours() => GameObject.ActiveComponents().OfType<MonoBehaviour>().ToList();
 
         public static void Frame(float deltaTime = 0.05f)
         {
