@@ -165,8 +165,8 @@ namespace SlayTheEmpire.Example
 
             var settings = Panel("Settings");
             var tutorial = Panel("Tutorial");
-            Button<PauseBehaviorScript>("Pause").SettingsPopup = settings;
-            Button<SettingsCloseBtBehaviour>("Close", settings.transform).SettingsPopup = settings;
+            Button<PauseButtonBehaviour>("Pause").SettingsPopup = settings;
+            Button<SettingsCloseBtnBehaviour>("Close", settings.transform).SettingsPopup = settings;
             Button<SettingsTutorialButtonBehaviour>("Tutorial", settings.transform).TutorialPopup = tutorial;
             var exit = Button<SettingsExitButtonBehaviour>("Exit", settings.transform);
             exit.SettingsPopup = settings;

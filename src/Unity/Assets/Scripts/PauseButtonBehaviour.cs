@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using SlayTheEmpire;
 
-public class PauseBehaviorScript : MonoBehaviour 
+public class PauseButtonBehaviour : MonoBehaviour 
 {
 
     public GameObject SettingsPopup;

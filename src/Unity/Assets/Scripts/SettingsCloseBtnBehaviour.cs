@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using SlayTheEmpire;
 
-public class SettingsCloseBtBehaviour : MonoBehaviour 
+public class SettingsCloseBtnBehaviour : MonoBehaviour 
 {
     public GameObject SettingsPopup;
 
